@@ -135,13 +135,11 @@ namespace AppServer
 
         public int EjecutarSQL(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
-            if (pDataIN.Length == 0 || string.IsNullOrEmpty(Convert.ToString(pDataIN[0])))
-            {
-                Print("EjecutarSQL", pDataIN);
-                throw new FaultException("EjecutarSQL: the SQL text is empty");
-            }
             pStError = "";
-            return Echo("EjecutarSQL", pDataIN, out pDataOUT);
+            int count = Echo("EjecutarSQL", pDataIN, out pDataOUT);
+            if (count == 0 || string.IsNullOrEmpty(Convert.ToString(pDataIN[0])))
+                throw new FaultException("EjecutarSQL: the SQL text is empty");
+            return count;
         }
 
         public int DiviPol(object[] pDataIn, out object[] pDataOut, out string pStError)
