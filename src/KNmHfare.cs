@@ -308,8 +308,8 @@ namespace KNmHfareBD
 
         /// <summary>
         /// Reconnects using the last Set_Appserver arguments and the last login input. A return of
-        /// 1 from ProgramLogin is treated as a failed login. On a connection or timeout failure,
-        /// ProgramLogin returns 0, so this method does not throw in that case.
+        /// 1 from ProgramLogin is treated as a failed login, as is a connection or timeout failure,
+        /// for which ProgramLogin also returns 1.
         /// </summary>
         private void InicializaServer()
         {
@@ -325,8 +325,11 @@ namespace KNmHfareBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Replaces the previous channel reference without closing it.
+            // The previous channel, which may be faulted, is aborted once the new one is made.
+            IKNmHfareWCF previous = com;
             com = new KactusDiscovery.ServiceWrapper<IKNmHfareWCF>(valueA, valueB).Channel;
+            if (previous != null)
+                ((ICommunicationObject)previous).Abort();
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
@@ -372,13 +375,13 @@ namespace KNmHfareBD
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (System.TimeoutException ex)
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {

@@ -206,7 +206,7 @@ public class KNmHfareTests : IDisposable
         Restart();
         object dataOut;
         string error;
-        Assert.Equal(0, client.ProgramLogin(login, out dataOut, out error));
+        Assert.Equal(1, client.ProgramLogin(login, out dataOut, out error));
         Assert.False(string.IsNullOrEmpty(error));
         Assert.Equal(0, dataOut);
     }
