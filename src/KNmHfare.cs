@@ -176,7 +176,7 @@ namespace KNmHfareBD
             }
             try
             {
-                return com.AS_DataRequest(ProviderName, (object[])arrObj);
+                return com.AS_DataRequest(ProviderName, arrObj);
             }
             catch (System.ServiceModel.FaultException fex)
             {
@@ -187,7 +187,7 @@ namespace KNmHfareBD
                 // Connection loss gets one reconnect and retry. A timeout does not retry and is
                 // reported with Message instead.
                 InicializaServer();
-                return com.AS_DataRequest(ProviderName, (object[])arrObj);
+                return com.AS_DataRequest(ProviderName, arrObj);
             }
             catch (System.TimeoutException ex)
             {
@@ -345,9 +345,9 @@ namespace KNmHfareBD
             if (com != null)
             {
                 if (((ICommunicationObject)com).State == CommunicationState.Faulted)
-                    ((ICommunicationObject)(IClientChannel)com).Abort();
+                    ((ICommunicationObject)com).Abort();
                 else
-                    ((ICommunicationObject)(IClientChannel)com).Close();
+                    ((ICommunicationObject)com).Close();
             }
         }
 
