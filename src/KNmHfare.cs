@@ -513,8 +513,7 @@ namespace KNmHfareBD
             try
             {
                 object[] pDataINb = (Object[])pDataIN;
-                var retorno = com.GenerarRMT(pDataINb);
-                return retorno;
+                return com.GenerarRMT(pDataINb);
             }
             catch (System.ServiceModel.FaultException fex)
             {
